@@ -4,7 +4,6 @@ using RWCustom;
 using UnityEngine;
 using CustomOracleTx;
 using static CustomOracleTx.CustomOracleBehaviour;
-using MonoMod.Utils;
 using static PorcupineCat.TranslationUtils;
 using static Conversation;
 namespace PorcupineCat

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using CustomOracleTx;
 
-using CustomOracleTx.Extensions;
 
 
 

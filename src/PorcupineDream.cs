@@ -1,6 +1,5 @@
 using System;
 using RWCustom;
-using DevInterface;
 using UnityEngine;
 
 

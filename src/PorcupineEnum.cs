@@ -1,5 +1,4 @@
 using System;
-using SlugBase.SaveData;
 namespace PorcupineCat
 {
 	internal static class PorcupineEnum

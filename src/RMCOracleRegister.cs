@@ -1,20 +1,15 @@
 using UnityEngine;
 
-using ItemModStuffs;
 using BepInEx;
-using MonoMod.Cil;
 using MonoMod.RuntimeDetour;
 using System.Security.Permissions;
 using System.Security;
 using CustomOracleTx;
 using static CustomOracleTx.CustomOracleBehaviour;
 
-using CustomOracleGraphicsTx;
 using MoreSlugcats;
-using Mono.Cecil.Cil;
 using On;
 using RWCustom;
-using ItemModStuffs.Items;
 
 
 namespace PorcupineCat

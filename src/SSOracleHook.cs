@@ -1,4 +1,3 @@
-using SlugBase.DataTypes;
 using Vector2 = UnityEngine.Vector2;
 using Color = UnityEngine.Color;
 using RWCustom;
