@@ -82,18 +82,14 @@ namespace PorcupineCat
                             Debug.Log("Hit head!");
                         }
 
-                        // The body check uses a 30-unit radius but passes the head-hit damage and
-                        // stun values, not the second pair.
+                        // The body check uses a 30-unit radius and the second damage and stun pair.
+                        Bodysmash = SoundID.Spear_Stick_In_Creature;
                         if (collideVel2.magnitude > 20f && Custom.DistLess(self.mainBodyChunk.pos, creature.mainBodyChunk.pos, 30f))
                         {
                             self.room.PlaySound(Bodysmash, self.mainBodyChunk);
-                            creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection + 10, UnityEngine.Random.Range(-3, 3)), creature.mainBodyChunk, null, Creature.DamageType.Stab, Mathf.Clamp(collideDamage, 1f, 10f), Mathf.Clamp(collideStun, 50f, 100f));
+                            creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection + 10, UnityEngine.Random.Range(-3, 3)), creature.mainBodyChunk, null, Creature.DamageType.Stab, Mathf.Clamp(collideDamage2, 1f, 10f), Mathf.Clamp(collideStun2, 50f, 100f));
                             Debug.Log("Hit mainbody chunk!");
                         }
-                        // Bodysmash is set only after the first creature has been checked, so the
-                        // first body hit in the object's life plays whatever Bodysmash held before
-                        // then.
-                        Bodysmash = SoundID.Spear_Stick_In_Creature;
                     }
                 }
             }
