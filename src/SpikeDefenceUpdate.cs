@@ -96,8 +96,7 @@ namespace PorcupineCat
             if (self == null || self.room == null) return;
             Vector2 pos = self.mainBodyChunk.pos;
 
-            // Set when a hit lands or a crawl-state check finishes, so the outer creature loop
-            // stops on its next pass.
+            // Set when a hit lands, so the outer creature loop stops on its next pass.
             bool isBreak = false;
 
             foreach (AbstractCreature obj in self.room.abstractRoom.creatures)
@@ -165,12 +164,6 @@ namespace PorcupineCat
                                                 break;
                                             }
                                         }
-
-                                        // In the crawl branch, a chunk out of reach still ends the
-                                        // whole scan, so only the first chunk of the first
-                                        // qualifying creature is ever tested.
-                                        isBreak = true;
-                                        break;
 
                                     }
                                     else if (self.bodyMode == null && self.canJump > 0 && self.input[0].x != 0 && self.animation != Player.AnimationIndex.Roll)
