@@ -12,6 +12,7 @@ namespace PorcupineCat
 			{
 				MeetPorcupine = new SSOracleBehavior.SubBehavior.SubBehavID("MeetPorcupine", true);
 				MeetPorcupine_Init = new SSOracleBehavior.Action("MeetPorcupine_Init", true);
+				MeetPorcupine_FirstTalk = new SSOracleBehavior.Action("MeetPorcupine_FirstTalk", true);
 				MeetPorcupine_Throwout = new SSOracleBehavior.Action("MeetPorcupine_Throwout", true);
 				MeetPorcupine_TendKill = new SSOracleBehavior.Action("MeetPorcupine_TendKill", true);
 				MeetPorcupine_KillOnSight = new SSOracleBehavior.Action("MeetPorcupine_KillOnSight", true);
@@ -28,10 +29,9 @@ namespace PorcupineCat
 		{
 			if(isReg)
 			{
-				// MeetPorcupine_FirstTalk is not in either list, so it is never registered or
-				// unregistered here.
 				MeetPorcupine.Unregister();
 				MeetPorcupine_Init.Unregister();
+				MeetPorcupine_FirstTalk.Unregister();
 				MeetPorcupine_Throwout.Unregister();
 				MeetPorcupine_TendKill.Unregister();
 				MeetPorcupine_KillOnSight.Unregister();
