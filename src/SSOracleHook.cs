@@ -344,7 +344,7 @@ public class SSOracleHook
                 }
                 // When the conversation ends, the count goes up first, so SeePlayer and AddEvents
                 // skip the meeting on any later visit.
-                if (this.startedConversation && base.owner.conversation.slatedForDeletion)
+                if (this.startedConversation && base.owner.conversation != null && base.owner.conversation.slatedForDeletion)
                 {
                     this.oracle.room.game.GetStorySession.saveState.miscWorldSaveData.SSaiConversationsHad++;
                     this.Deactivate();
