@@ -136,6 +136,7 @@ namespace PorcupineFeatures
             sSOracleHook.Hook();
             roomEffectHook.Hook();
             CustomOracleTx.CustomOracleRx.ApplyTreatment(new PorcupineCat.RMCOracleRegister());
+            CustomOracleTx.CustomOracleRx.ApplyTreatment(new PorcupineCat.CAMOracleRegister());
             CustomDreamTx.CustomDreamRx.ApplyTreatment(new PorcupineCat.PorcupineDreamRegistry(PorcupineCat.PorcupineDreamRegistry.PorcupineStats));
         }
 
