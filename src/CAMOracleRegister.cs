@@ -19,6 +19,8 @@ public class CAMOracleRegister : CustomOracleTx.CustomOracleTx
 	{
 		base.gravity = 0.9f;
 		startPos = new(500f, 500f);
+		this.pearlRegistry = new CAMPearlRegistry();
+		CustomOraclePearlRx.ApplyTreatment(this.pearlRegistry);
 	}
 	public override OracleGraphics InitCustomOracleGraphic(PhysicalObject ow)
 	{
