@@ -186,6 +186,7 @@ namespace PorcupineCat
 
 		public override void Update(bool eu)
 		{
+			base.Update(eu);
 			if (dontHoldKnees > 0)
 			{
 				dontHoldKnees--;
