@@ -15,6 +15,7 @@ public class PacemakerFisob : Fisob {
         // SandboxPerformanceCost sets the cost of placing this item in sandbox.
         SandboxPerformanceCost = new(0.35f, 0f);
         RegisterUnlock(PacemakerUnlock);
+        Icon = new PacemakerIcon();
     }
     private static readonly PacemakerProperties properties = new();
         public override AbstractPhysicalObject Parse(World world, EntitySaveData saveData, SandboxUnlock? unlock)
