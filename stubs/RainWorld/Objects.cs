@@ -250,7 +250,7 @@ public class ScavengerAI
 
     public int CollectScore(PhysicalObject obj, bool weaponFiltered) => On.ScavengerAI.CollectScore_Chain((self, o, w) => o is Weapon ? 2 : 0)(this, obj, weaponFiltered);
 
-    public int WeaponScore(PhysicalObject obj, bool pickupDropInsteadOfWeaponSelection) => On.ScavengerAI.WeaponScore_Chain((self, o, p) => o is Spear ? 3 : 0)(this, obj, pickupDropInsteadOfWeaponSelection);
+    public int WeaponScore(PhysicalObject obj, bool pickupDropInsteadOfWeaponSelection) => On.ScavengerAI.WeaponScore_Chain((self, o, p) => o is Spear ? 3 : o is Weapon ? 1 : 0)(this, obj, pickupDropInsteadOfWeaponSelection);
 }
 
 public class Player : Creature, HUD.IOwnAHUD
