@@ -234,7 +234,7 @@ namespace CustomOracleTx
         public List<CustomSubBehaviour> allSubBehaviors = new List<CustomSubBehaviour>();
         public CustomMovementBehavior movementBehavior = CustomMovementBehavior.Idle;
         public CustomOracleConversation conversation;
-        public int inActionCounter, timeSinceSeenPlayer = -1;
+        public int inActionCounter;
         public float working, getToWorking, pathProgression, investigateAngle, invstAngSpeed;
         public Vector2 currentGetTo, lastPos, nextPos, lookPoint;
         public bool playerEnteredWithMark;
@@ -253,15 +253,8 @@ namespace CustomOracleTx
 
         public override void Update(bool eu)
         {
-            var first = oracle.room.game.Players[0].realizedCreature as Player;
-            player = first != null && first.room == oracle.room ? first : null;
-            if (player != null)
-            {
-                if (timeSinceSeenPlayer < 0) SeePlayer();
-                timeSinceSeenPlayer = 0;
-                lookPoint = player.DangerPos;
-            }
-            else if (timeSinceSeenPlayer >= 0) timeSinceSeenPlayer++;
+            if (FindPlayer()) SeePlayer();
+            if (player != null) lookPoint = player.DangerPos;
             inActionCounter++;
             working = Mathf.Lerp(working, getToWorking, 0.05f);
             Move();

@@ -113,8 +113,20 @@ public class OracleBehavior
 {
     public Oracle oracle;
     public Player player;
+    public int timeSinceSeenPlayer = -1;
     public OracleBehavior(Oracle oracle) { this.oracle = oracle; }
     public virtual void Update(bool eu) { }
+
+    /// <summary>Takes the first player while they are in the oracle's room; true on the first sight.</summary>
+    protected bool FindPlayer()
+    {
+        var first = oracle.room.game.Players[0].realizedCreature as Player;
+        player = first != null && first.room == oracle.room ? first : null;
+        bool firstSight = player != null && timeSinceSeenPlayer < 0;
+        if (player != null) timeSinceSeenPlayer = 0;
+        else if (timeSinceSeenPlayer >= 0) timeSinceSeenPlayer++;
+        return firstSight;
+    }
 }
 
 public class SSOracleBehavior : OracleBehavior
@@ -195,7 +207,7 @@ public class SSOracleBehavior : OracleBehavior
     public List<SubBehavior> allSubBehaviors = new List<SubBehavior>();
     public MovementBehavior movementBehavior = MovementBehavior.Idle;
     public PebblesConversation conversation;
-    public int inActionCounter, timeSinceSeenPlayer = -1;
+    public int inActionCounter;
     public float working, getToWorking = 1f;
 
     public SSOracleBehavior(Oracle oracle) : base(oracle)
@@ -207,14 +219,7 @@ public class SSOracleBehavior : OracleBehavior
     /// <summary>Sees the first player when they are in the chamber, counts, runs the sub-behaviour and the talk.</summary>
     public override void Update(bool eu)
     {
-        var first = oracle.room.game.Players[0].realizedCreature as Player;
-        player = first != null && first.room == oracle.room ? first : null;
-        if (player != null)
-        {
-            if (timeSinceSeenPlayer < 0) SeePlayer();
-            timeSinceSeenPlayer = 0;
-        }
-        else if (timeSinceSeenPlayer >= 0) timeSinceSeenPlayer++;
+        if (FindPlayer()) SeePlayer();
         inActionCounter++;
         working = Mathf.Lerp(working, getToWorking, 0.05f);
         currSubBehavior.Update();
