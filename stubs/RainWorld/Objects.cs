@@ -157,7 +157,6 @@ public class Creature : PhysicalObject
 {
     public class DamageType : ExtEnum<DamageType>
     {
-        public static readonly DamageType Blunt = new DamageType("Blunt", true);
         public static readonly DamageType Stab = new DamageType("Stab", true);
         public DamageType(string value, bool register = false) : base(value, register) { }
     }
@@ -292,7 +291,7 @@ public class Player : Creature, HUD.IOwnAHUD
     public struct InputPackage
     {
         public int x, y;
-        public bool jmp, pckp, thrw;
+        public bool jmp, pckp;
     }
 
     public SlugcatStats slugcatStats;
@@ -523,7 +522,6 @@ public class DataPearl : PlayerCarryableItem
     {
         public class DataPearlType : ExtEnum<DataPearlType>
         {
-            public static readonly DataPearlType Misc = new DataPearlType("Misc", true);
             public DataPearlType(string value, bool register = false) : base(value, register) { }
         }
 

@@ -125,6 +125,4 @@ public class TriangleMesh : FSprite
         vertices = new Vector2[count];
         verticeColors = Enumerable.Repeat(Color.white, count).ToArray();
     }
-
-    public void MoveVertice(int index, Vector2 pos) => vertices[index] = pos;
 }
