@@ -237,6 +237,7 @@ namespace PorcupineCat
 				if (player != null && player.room == oracle.room && player.mainBodyChunk.pos.x > 10f)
 				{
 					hasNoticedPlayer = true;
+					NewAction(MeetPorcupine_Init);
 					oracle.firstChunk.vel += Custom.DegToVec(45f) * 3f;
 					oracle.bodyChunks[1].vel += Custom.DegToVec(-90f) * 2f;
 					lookPoint = player.mainBodyChunk.pos;

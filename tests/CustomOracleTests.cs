@@ -60,7 +60,7 @@ public class CustomOracleTests
     }
 
     [Fact]
-    public void CamOracle_AppearsInItsRoom_CrawlsTowardItsTarget_NoticesAndLooksAtThePlayer()
+    public void CamOracle_AppearsInItsRoom_CrawlsTowardItsTarget_NoticesThePlayer_AndTalksOnce()
     {
         RainWorldGame game = TestGame.Story("SU_A01", 1);
         Room room = game.world.ActivateRoom("HR_AI");
@@ -77,11 +77,37 @@ public class CustomOracleTests
         Assert.InRange(cam.firstChunk.pos.x, behaviour.OracleGetToPos.x, start - 20f);
         Assert.False(behaviour.hasNoticedPlayer);
 
+        game.Player().objectInStomach = new AbstractPacemaker(game.world, game.Player().abstractPhysicalObject.pos, game.GetNewID());
         game.Player().PlaceInRoom(room);
         game.Run(2);
         Assert.True(behaviour.hasNoticedPlayer);
         Assert.Same(game.Player(), behaviour.player);
         Assert.True(Vector2.Distance(behaviour.lookPoint, game.Player().mainBodyChunk.pos) < 200f);
+        Assert.Equal(CAMOracleBehaviour.MeetPorcupine_Init, behaviour.action);
+        Assert.IsType<CAMOracleMeetPorcupine>(behaviour.currSubBehavior);
+
+        game.Run(399);
+        Assert.Null(behaviour.conversation);
+        game.Run(1);
+        Assert.Equal(CAMOracleBehaviour.MeetPorcupine_TestTalk0, behaviour.action);
+        var shownAt = new List<int>();
+        List<string> lines = game.cameras[0].hud.dialogBox.shownMessages;
+        for (int frame = 0; frame < 5000 && !behaviour.conversation.slatedForDeletion; frame++)
+        {
+            game.Update();
+            if (shownAt.Count < lines.Count) Assert.True(shownAt.Count != 8 || cam.firstChunk.vel.magnitude < 1f);
+            while (shownAt.Count < lines.Count) shownAt.Add(frame);
+        }
+        Assert.True(behaviour.conversation.slatedForDeletion);
+        Assert.Equal(11, lines.Count);
+        Assert.Equal("Hey listen to me, little spiky ball! ", lines[0]);
+        Assert.Equal("...You have been debilitated for long since the last mission. ", lines[8]);
+        Assert.Equal("And your pain will end soon... little messenger.", lines[10]);
+        Assert.True(shownAt[8] - shownAt[7] > 200 + 40 + lines[7].Length);
+        Assert.False(game.Player().dead);
+        game.Run(300);
+        Assert.Equal(11, lines.Count);
+        Assert.Equal(CAMOracleBehaviour.MeetPorcupine_TestTalk0, behaviour.action);
     }
 
     [Fact]
