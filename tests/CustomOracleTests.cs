@@ -77,7 +77,7 @@ public class CustomOracleTests
         Assert.InRange(cam.firstChunk.pos.x, behaviour.OracleGetToPos.x, start - 20f);
         Assert.False(behaviour.hasNoticedPlayer);
 
-        game.Player().objectInStomach = new AbstractPacemaker(game.world, game.Player().abstractPhysicalObject.pos, game.GetNewID());
+        game.Player().objectInStomach = game.Device();
         game.Player().PlaceInRoom(room);
         game.Run(2);
         Assert.True(behaviour.hasNoticedPlayer);
@@ -95,7 +95,7 @@ public class CustomOracleTests
         for (int frame = 0; frame < 5000 && !behaviour.conversation.slatedForDeletion; frame++)
         {
             game.Update();
-            if (shownAt.Count < lines.Count) Assert.True(shownAt.Count != 8 || cam.firstChunk.vel.magnitude < 1f);
+            if (shownAt.Count == 8 && lines.Count > 8) Assert.True(cam.firstChunk.vel.magnitude < 1f);
             while (shownAt.Count < lines.Count) shownAt.Add(frame);
         }
         Assert.True(behaviour.conversation.slatedForDeletion);

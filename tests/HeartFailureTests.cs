@@ -17,8 +17,6 @@ public class HeartFailureTests
         return (T)item.realizedObject;
     }
 
-    private static AbstractPacemaker Device(RainWorldGame game) => new AbstractPacemaker(game.world, game.Player().abstractPhysicalObject.pos, game.GetNewID());
-
     [Fact]
     public void WithoutTheDevice_FailureRises_SlowsStunsAndKills_HoldingSomethingElseCountsAsWithout()
     {
@@ -42,7 +40,7 @@ public class HeartFailureTests
         RainWorldGame game = TestGame.Story("SU_A01", 1);
         Player player = game.Player();
         game.Run(100);
-        Held<Pacemaker>(game, Device(game));
+        Held<Pacemaker>(game, game.Device());
         game.Run(1);
         Assert.True(Heart(player).withPacemaker);
         Assert.InRange(Heart(player).HeartFalureProgress, 80f, 99.9f);
@@ -73,7 +71,7 @@ public class HeartFailureTests
     {
         RainWorldGame game = TestGame.Story("SU_A01", 30);
         Player player = game.Player();
-        player.objectInStomach = Device(game);
+        player.objectInStomach = game.Device();
         PacemakerUpdate heart = Heart(player);
         player.input[0].x = 1;
         game.Run(100);
@@ -109,7 +107,7 @@ public class HeartFailureTests
     {
         RainWorldGame game = TestGame.Story("SU_A01", 30);
         Player player = game.Player();
-        player.objectInStomach = Device(game);
+        player.objectInStomach = game.Device();
         PacemakerUpdate heart = Heart(player);
         heart.SicknessCount = 120;
         game.Run(1);

@@ -9,7 +9,7 @@ public class PebblesMeetingTests
     {
         RainWorldGame game = TestGame.Story("SS_AI", 5, character);
         game.GetStorySession.saveState.miscWorldSaveData.SSaiConversationsHad = conversationsHad;
-        if (swallowed) game.Player().objectInStomach = new AbstractPacemaker(game.world, game.Player().abstractPhysicalObject.pos, game.GetNewID());
+        if (swallowed) game.Player().objectInStomach = game.Device();
         return game;
     }
 
@@ -76,7 +76,7 @@ public class PebblesMeetingTests
     public void DeviceCheck_RingMarksTheHeldDeviceOrThePlayer_NoneWithout()
     {
         RainWorldGame game = Chamber(0, false);
-        var device = new AbstractPacemaker(game.world, game.Player().abstractPhysicalObject.pos, game.GetNewID());
+        var device = game.Device();
         game.Player().room.abstractRoom.AddEntity(device);
         device.RealizeInRoom();
         game.Player().SlugcatGrab(device.realizedObject, 1);

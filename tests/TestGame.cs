@@ -1,4 +1,5 @@
 using Xunit;
+using PorcupineCat;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -11,6 +12,10 @@ public static class TestGame
         RainWorld.StartStoryGame(character ?? Host.Porcupine, room, cycle);
 
     public static Player Player(this RainWorldGame game) => game.Players[0].realizedCreature as Player;
+
+    /// <summary>A new pacemaker where the player stands, not yet in any room.</summary>
+    public static AbstractPacemaker Device(this RainWorldGame game) =>
+        new AbstractPacemaker(game.world, game.Player().abstractPhysicalObject.pos, game.GetNewID());
 
     public static void Run(this RainWorldGame game, int frames)
     {
