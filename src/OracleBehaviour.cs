@@ -325,9 +325,9 @@ namespace PorcupineCat
 			currSubBehavior.NewAction(action, nextAction);
             try
             {
-				// When no ID was picked, subBehaviorID is null, so this still runs the search. Any
-				// exception from the switch is swallowed, and the action below is set anyway.
-				if (subBehaviorID != CustomSubBehaviour.CustomSubBehaviourID.General && subBehaviorID != currSubBehavior.ID)
+				// When no ID was picked, subBehaviorID is null and the sub-behaviour stays. Any
+				// exception from the switch is logged, and the action below is set anyway.
+				if (subBehaviorID != null && subBehaviorID != CustomSubBehaviour.CustomSubBehaviourID.General && subBehaviorID != currSubBehavior.ID)
 				{
 					CustomSubBehaviour subBehavior = null;
 					for (int i = 0; i < allSubBehaviors.Count; i++)
@@ -342,12 +342,12 @@ namespace PorcupineCat
 					{
 						if (subBehaviorID == CAMOracleBehaviour.MeetPorcupine)
 						{
-							// Both IDs build CAMOracleMeetPorcupine.
+							// Both IDs build CAMOracleMeetPorcupine, each under its own ID.
 							subBehavior = new CAMOracleMeetPorcupine(this);
 						}
 						if (subBehaviorID == CAMOracleBehaviour.CAMIdle)
 						{
-							subBehavior = new CAMOracleMeetPorcupine(this);
+							subBehavior = new CAMOracleMeetPorcupine(this) { ID = CAMOracleBehaviour.CAMIdle };
 						}
 						allSubBehaviors.Add(subBehavior);
 					}
@@ -357,9 +357,9 @@ namespace PorcupineCat
 					currSubBehavior = subBehavior;
 				}
 			}
-            catch
+            catch (System.Exception e)
             {
-
+				Debug.LogException(e);
             }
 			inActionCounter = 0;
 			action = nextAction;

@@ -164,7 +164,7 @@ namespace PorcupineCat
                         }
                         if (customSubBehaviourID == RMCIdle)
                         {
-                            customSubBehaviour = new RMCOracleDreamBehavior(this);
+                            customSubBehaviour = new RMCOracleDreamBehavior(this) { ID = RMCIdle };
                         }
 
                         this.allSubBehaviors.Add(customSubBehaviour);
@@ -178,7 +178,7 @@ namespace PorcupineCat
                     this.currSubBehavior = customSubBehaviour;
                 }
             }
-            catch { }
+            catch (Exception e) { Debug.LogException(e); }
 
             // general
             this.inActionCounter = 0;
@@ -220,7 +220,8 @@ namespace PorcupineCat
     {
         public int counter;
         /// <summary>
-        /// Bound to the MeetPorcupine ID, with TestTalk0 as its conversation.
+        /// Bound to the MeetPorcupine ID (NewAction gives the idle one RMCIdle), with TestTalk0 as its
+        /// conversation.
         /// </summary>
         public RMCOracleDreamBehavior(RMCOracleBehaviour owner) : base(owner, MeetPorcupine, Porcupine_TestTalk0)
         {

@@ -108,6 +108,12 @@ public class CustomOracleTests
         game.Run(300);
         Assert.Equal(11, lines.Count);
         Assert.Equal(CAMOracleBehaviour.MeetPorcupine_TestTalk0, behaviour.action);
+
+        CustomOracleBehaviour.CustomSubBehaviour meeting = behaviour.currSubBehavior;
+        behaviour.NewAction(CustomOracleBehaviour.CustomAction.General_Idle);
+        Assert.DoesNotContain(null, behaviour.allSubBehaviors);
+        behaviour.NewAction(CAMOracleBehaviour.MeetPorcupine_Idle);
+        Assert.NotSame(meeting, behaviour.currSubBehavior);
     }
 
     [Fact]
