@@ -21,7 +21,7 @@ namespace PorcupineCat
         public float HeartFalureProgress = 0f;
         public int SicknessCount = 0;
         public SoundID heartbeat;
-        public int cooldown;
+        public float cooldown;
         public int faintMoment;
         public Room currentRoom;
 
@@ -234,10 +234,9 @@ namespace PorcupineCat
                         {
                             SicknessCount++;
                         }
-                        cooldown = 0;
-                        // The cast of a frame delta well under one second is 0, so cooldown is
-                        // always 0 here and the heartbeat plays every such frame.
-                        cooldown -= (int)Time.deltaTime;
+                        // The cooldown counts down in seconds, so the heartbeat plays at most
+                        // once a second.
+                        cooldown -= Time.deltaTime;
 
                         if (SicknessCount > faintMoment - 150)
                         {
@@ -296,7 +295,8 @@ namespace PorcupineCat
             if (ModManager.MSC)
             {
                 // slowMovementStun grows with failure, e.g. 160 frames of failure gives 160 *
-                // 0.0625 = 10, and the player is stunned briefly at exactly 150 and 300.
+                // 0.0625 = 10, and without the regulator the player is stunned briefly as failure
+                // passes 150 and 300.
                 if (HeartFalureProgress == 0)
                 {
                     if (self.slowMovementStun > 0)
@@ -307,7 +307,7 @@ namespace PorcupineCat
                 else if (HeartFalureProgress < 400)
                 {
                     self.slowMovementStun = Math.Max(self.slowMovementStun, (int)(HeartFalureProgress * 0.0625f));
-                    if (HeartFalureProgress == 150 || HeartFalureProgress == 300)
+                    if (!withPacemaker && ((int)HeartFalureProgress == 150 || (int)HeartFalureProgress == 300))
                     {
                         self.Stun(10);
                         self.aerobicLevel = 1f;

@@ -80,7 +80,7 @@ public class HeartFailureTests
         game.Run(2);
         Assert.Contains(heart.dizzyEffect, player.room.updateList);
         Assert.True(player.exhausted);
-        Assert.Contains(MoreSlugcats.MoreSlugcatsEnums.MSCSoundID.Ghost_Ping_Base, player.room.soundsPlayed);
+        Assert.Single(player.room.soundsPlayed, s => s == MoreSlugcats.MoreSlugcatsEnums.MSCSoundID.Ghost_Ping_Base);
         FSprite overlay = game.cameras[0].spriteLeasers.Single(l => l.drawableObject == heart.dizzyEffect).sprites[0];
         Assert.Same(game.cameras[0].ReturnFContainer("Bloom"), overlay.container);
         Assert.Equal(0.02f, overlay.alpha, 4);
