@@ -50,9 +50,9 @@ namespace PorcupineCat
             base.LoadBehaviourAndSurroundings(ref oracle, room);
             oracle.oracleBehavior = new RMCOracleBehaviour(oracle);
             oracle.SetUpMarbles();
-            // Room gravity is set after base setup so it wins. Only the first AntiGravity is
-            // turned off, so the lowered gravity holds.
-            room.gravity = 0.9f;
+            // Room gravity is set to the 0.7 set in the constructor after base setup so it wins.
+            // Only the first AntiGravity is turned off, so the lowered gravity holds.
+            room.gravity = this.gravity;
             for (int i = 0; i < room.updateList.Count; i++)
             {
                 if (room.updateList[i] is AntiGravity)

@@ -16,7 +16,7 @@ public class CustomOracleTests
         Room room = game.Player().room;
         Oracle rmc = OracleIn(room, RMCOracleRegister.RMCOracle);
         Assert.IsType<RMCOracleGraphics>(rmc.graphicsModule);
-        Assert.Equal(0.9f, room.gravity);
+        Assert.Equal(0.7f, room.gravity);
         Assert.False(room.updateList.OfType<AntiGravity>().First().active);
         Assert.NotNull(rmc.arm);
         Assert.Equal(8, rmc.marbles.Count);
