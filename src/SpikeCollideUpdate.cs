@@ -18,6 +18,7 @@ namespace PorcupineCat
         public float collideStun2;
         public SoundID Headsmash;
         public SoundID Bodysmash;
+        public Player.AnimationIndex lastAnimation;
 
         public SpikeCollideUpdate(Player player)
         {
@@ -28,17 +29,18 @@ namespace PorcupineCat
         {
             if (self == null || self.room == null) return;
 
-            // Multiplying horizontal velocity every frame while the animation lasts compounds:
-            // three frames of belly slide give 1.2^3, about 1.73 times the starting speed.
-            if (self.animation == Player.AnimationIndex.BellySlide)
+            // Horizontal velocity is multiplied once, on the first frame of a belly slide or
+            // rocket jump, so the boost does not compound while the animation lasts.
+            if (self.animation == Player.AnimationIndex.BellySlide && lastAnimation != self.animation)
             {
                 self.mainBodyChunk.vel.x *= 1.2f;
             }
 
-            if (self.animation == Player.AnimationIndex.RocketJump)
+            if (self.animation == Player.AnimationIndex.RocketJump && lastAnimation != self.animation)
             {
                 self.mainBodyChunk.vel.x *= 1.05f;
             }
+            lastAnimation = self.animation;
 
             foreach (AbstractCreature obj in self.room.abstractRoom.creatures)
             {
@@ -78,7 +80,7 @@ namespace PorcupineCat
                                 Headsmash = SoundID.Spear_Stick_In_Creature;
                             }
                             self.room.PlaySound(Headsmash, self.mainBodyChunk);
-                            creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection + 10, UnityEngine.Random.Range(-3, 3)), creature.firstChunk, null, Creature.DamageType.Stab, Mathf.Clamp(collideDamage, 1f, 10f), Mathf.Clamp(collideStun, 50f, 100f));
+                            creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 10, UnityEngine.Random.Range(-3, 3)), creature.firstChunk, null, Creature.DamageType.Stab, Mathf.Clamp(collideDamage, 1f, 10f), Mathf.Clamp(collideStun, 50f, 100f));
                             Debug.Log("Hit head!");
                         }
 
@@ -87,7 +89,7 @@ namespace PorcupineCat
                         if (collideVel2.magnitude > 20f && Custom.DistLess(self.mainBodyChunk.pos, creature.mainBodyChunk.pos, 30f))
                         {
                             self.room.PlaySound(Bodysmash, self.mainBodyChunk);
-                            creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection + 10, UnityEngine.Random.Range(-3, 3)), creature.mainBodyChunk, null, Creature.DamageType.Stab, Mathf.Clamp(collideDamage2, 1f, 10f), Mathf.Clamp(collideStun2, 50f, 100f));
+                            creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 10, UnityEngine.Random.Range(-3, 3)), creature.mainBodyChunk, null, Creature.DamageType.Stab, Mathf.Clamp(collideDamage2, 1f, 10f), Mathf.Clamp(collideStun2, 50f, 100f));
                             Debug.Log("Hit mainbody chunk!");
                         }
                     }

@@ -112,7 +112,7 @@ public class AbilityTests
         player.airFriction = 1f;
         player.animation = Player.AnimationIndex.BellySlide;
         player.mainBodyChunk.vel.x = 10f;
-        game.Run(1);
+        game.Run(2);
         Assert.Equal(12f, player.mainBodyChunk.vel.x, 3);
         player.animation = Player.AnimationIndex.RocketJump;
         player.mainBodyChunk.vel.x = 10f;
@@ -126,6 +126,12 @@ public class AbilityTests
         Assert.Equal(new[] { SoundID.Spear_Bounce_Off_Creauture_Shell, SoundID.Spear_Stick_In_Creature }, player.room.soundsPlayed);
         Assert.Equal((1f, 55f, lizard.firstChunk), (lizard.violence[0].damage, lizard.violence[0].stunBonus, lizard.violence[0].hitChunk));
         Assert.Equal((1f, 50f), (lizard.violence[1].damage, lizard.violence[1].stunBonus));
+
+        player.flipDirection = -1;
+        player.mainBodyChunk.vel.x = -25f;
+        Lizard left = Spawn(game, -25f, 0f, (a, w) => new Lizard(a, w));
+        game.Run(1);
+        Assert.True(left.firstChunk.vel.x < 0f);
     }
 
     [Fact]
