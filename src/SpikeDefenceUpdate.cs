@@ -98,6 +98,8 @@ namespace PorcupineCat
 
             // Set when a hit lands, so the outer creature loop stops on its next pass.
             bool isBreak = false;
+            // TimeStacker grows once per frame, so the 2-second gate is the same in any room.
+            TimeStacker += Time.deltaTime;
 
             foreach (AbstractCreature obj in self.room.abstractRoom.creatures)
             {
@@ -112,16 +114,12 @@ namespace PorcupineCat
 
                     bool isSlugger = creature is Player || creature is Scavenger;
 
-                    // TimeStacker grows once per realized creature and again once per chunk, so a
-                    // crowded room reaches the 2-second gate faster than an empty one.
-                    TimeStacker += Time.deltaTime;
                     if (!isSlugger)
                     {
                         if (!creature.dead)
                         {
                             foreach (BodyChunk chunk in creature.bodyChunks)
                             {
-                                TimeStacker += Time.deltaTime;
                                 // With the counter under 2, chunks are skipped; only a landed hit
                                 // sets it back to 0, so a miss keeps the count and the next frame
                                 // checks again.

@@ -54,18 +54,18 @@ public class AbilityTests
         RainWorldGame game = Settled();
         Fly fly = Spawn(game, 0f, 0f, (a, w) => new Fly(a, w));
         var scavenger = Spawn(game, 5f, 0f, (a, w) => new Scavenger(a, w));
-        game.Run(60);
+        game.Run(80);
         Assert.True(fly.dead);
         Assert.Empty(scavenger.violence);
 
         game = Settled();
         Cicada cicada = Spawn(game, 10f, 0f, (a, w) => new Cicada(a, w));
-        game.Run(30);
+        game.Run(80);
         Assert.Equal((Creature.DamageType.Stab, 0.8f), (cicada.violence[0].type, cicada.violence[0].damage));
 
         game = Settled();
         Lizard lizard = Spawn(game, -10f, 0f, (a, w) => new Lizard(a, w));
-        game.Run(30);
+        game.Run(80);
         Assert.Equal(0.05f, lizard.violence[0].damage);
         Assert.InRange(lizard.violence[0].stunBonus, 10f, 40f);
         Assert.Contains(SoundID.Rock_Hit_Creature, game.Player().room.soundsPlayed);
@@ -78,12 +78,12 @@ public class AbilityTests
         game.Player().bodyMode = Player.BodyModeIndex.Crawl;
         Lizard far = Spawn(game, 300f, 0f, (a, w) => new Lizard(a, w));
         Lizard touching = Spawn(game, -20f, 10f, (a, w) => new Lizard(a, w));
-        game.Run(30);
+        game.Run(80);
         Assert.Empty(far.violence);
         Assert.Single(touching.violence);
 
         touching.firstChunk.HardSetPosition(game.Player().mainBodyChunk.pos + new Vector2(20f, 0f));
-        game.Run(60);
+        game.Run(100);
         Assert.Single(touching.violence);
     }
 
@@ -95,7 +95,7 @@ public class AbilityTests
         player.bodyMode = null;
         player.input[0].x = 1;
         Lizard ahead = Spawn(game, 10f, 0f, (a, w) => new Lizard(a, w));
-        game.Run(30);
+        game.Run(80);
         Assert.Empty(ahead.violence);
         ahead.firstChunk.HardSetPosition(player.mainBodyChunk.pos - new Vector2(10f, 0f));
         game.Run(1);
