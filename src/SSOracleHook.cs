@@ -356,9 +356,10 @@ public class SSOracleHook
                 return;
             }
             // If the player dies in the room before the talk is counted, the conversation is
-            // dropped and a short remark is shown.
-            if (this.oracle.room.game.GetStorySession.saveState.miscWorldSaveData.SSaiConversationsHad == 0 && this.owner.player != null && this.owner.player.room == this.owner.oracle.room && this.owner.player.dead)
+            // dropped and a short remark is shown once; the meeting is then finished.
+            if (!this.finishedFlag && this.oracle.room.game.GetStorySession.saveState.miscWorldSaveData.SSaiConversationsHad == 0 && this.owner.player != null && this.owner.player.room == this.owner.oracle.room && this.owner.player.dead)
             {
+                this.finishedFlag = true;
                 this.self.conversation = null;
                 HUD.DialogBox dialogBox = base.oracle.room.game.cameras[0].hud.InitDialogBox();
                 dialogBox.NewMessage(". . .", 60);

@@ -130,7 +130,7 @@ public class PebblesMeetingTests
         Assert.Null(pebbles.conversation);
         game.Run(300);
         List<string> lines = game.cameras[0].hud.dialogBox.shownMessages;
-        Assert.Contains(". . .", lines);
+        Assert.Single(lines, line => line == ". . .");
         Assert.Contains("What on earth was it thinking about...?", lines);
     }
 }
