@@ -4,7 +4,7 @@ using UnityEngine;
 namespace PorcupineCat
 {
     /// <summary>
-    /// Each frame, boosts speed during belly slides and rocket jumps, then deals contact damage to
+    /// Each frame, boosts speed as a belly slide or rocket jump starts, then deals contact damage to
     /// any nearby living creature that is neither a Player nor a Scavenger.
     /// </summary>
     public class SpikeCollideUpdate : MonoBehaviour
