@@ -34,7 +34,7 @@ public static class Host
     public static string State(RainWorldGame game)
     {
         var player = game.Players[0].realizedCreature as Player;
-        string heart = PluginAndHooks.pacemakerUpdate.TryGetValue(player, out var pu) ? $" heart failure {pu.HeartFalureProgress} regulator {pu.withPacemaker} sickness {pu.SicknessCount}/{pu.FaintEdge}" : "";
+        string heart = PluginAndHooks.pacemakerUpdate.TryGetValue(player, out var pu) ? $" heart failure {pu.HeartFailureProgress} regulator {pu.withPacemaker} sickness {pu.SicknessCount}/{pu.FaintEdge}" : "";
         return $"player {player.slugcatStats.name} in {player.room?.abstractRoom.name} cycle {game.GetStorySession.saveState.cycleNumber} at {player.mainBodyChunk.pos}"
             + $" dead {player.dead} stun {player.stun} slowed {player.slowMovementStun} asleep {player.sleepCurlUp:0.##} stomach {player.objectInStomach?.type}{heart}";
     }

@@ -18,7 +18,7 @@ namespace PorcupineCat
         public readonly bool IsPorcupine;
         public int SicknessLv;
         public bool withPacemaker = false;
-        public float HeartFalureProgress = 0f;
+        public float HeartFailureProgress = 0f;
         public int SicknessCount = 0;
         public SoundID heartbeat;
         public float cooldown;
@@ -37,7 +37,7 @@ namespace PorcupineCat
             IsPorcupine = SpikeDefence.TryGet(self, out IsPorcupine);
         }
 
-        public int SicknessPorgress
+        public int SicknessProgress
         {
             get
             {
@@ -149,14 +149,14 @@ namespace PorcupineCat
             // is active.
             if (!withPacemaker)
             {
-                HeartFalureProgress++;
+                HeartFailureProgress++;
             }
             else
             {
-                float input = HeartFalureProgress;
+                float input = HeartFailureProgress;
                 // With the regulator, failure eases back toward 0, so a short loss of the item
                 // recovers over time.
-                HeartFalureProgress = Custom.LerpAndTick(input, 0, 0.1f, 0.01f);
+                HeartFailureProgress = Custom.LerpAndTick(input, 0, 0.1f, 0.01f);
 
                 //胚・卵/魚ない期, C1-5
                 if (self.room.game.GetStorySession.saveState.cycleNumber < 5) SicknessLv = 0;
@@ -297,17 +297,17 @@ namespace PorcupineCat
                 // slowMovementStun grows with failure, e.g. 160 frames of failure gives 160 *
                 // 0.0625 = 10, and without the regulator the player is stunned briefly as failure
                 // passes 150 and 300.
-                if (HeartFalureProgress == 0)
+                if (HeartFailureProgress == 0)
                 {
                     if (self.slowMovementStun > 0)
                     {
                         self.slowMovementStun = 0;
                     }
                 }
-                else if (HeartFalureProgress < 400)
+                else if (HeartFailureProgress < 400)
                 {
-                    self.slowMovementStun = Math.Max(self.slowMovementStun, (int)(HeartFalureProgress * 0.0625f));
-                    if (!withPacemaker && ((int)HeartFalureProgress == 150 || (int)HeartFalureProgress == 300))
+                    self.slowMovementStun = Math.Max(self.slowMovementStun, (int)(HeartFailureProgress * 0.0625f));
+                    if (!withPacemaker && ((int)HeartFailureProgress == 150 || (int)HeartFailureProgress == 300))
                     {
                         self.Stun(10);
                         self.aerobicLevel = 1f;
@@ -361,7 +361,7 @@ namespace PorcupineCat
             {
                 // Alpha is 0.01 per count past faint-150, e.g. 50 past gives 0.5, and it reaches
                 // 1.5 at the faint threshold; negative values are shown as 0.
-                transparency = 0.01f * (pacemakerUpdate.SicknessPorgress + 150 - pacemakerUpdate.FaintEdge);
+                transparency = 0.01f * (pacemakerUpdate.SicknessProgress + 150 - pacemakerUpdate.FaintEdge);
                 if (transparency >= 0)
                 {
                     sLeaser.sprites[0].alpha = transparency;

@@ -24,7 +24,7 @@ public class HeartFailureTests
         Player player = game.Player();
         Held<Spear>(game, new AbstractPhysicalObject(game.world, AbstractPhysicalObject.AbstractObjectType.Spear, null, player.abstractPhysicalObject.pos, game.GetNewID()));
         game.Run(150);
-        Assert.Equal(150f, Heart(player).HeartFalureProgress);
+        Assert.Equal(150f, Heart(player).HeartFailureProgress);
         Assert.Equal(10, player.stun);
         game.Run(10);
         Assert.Equal(10, player.slowMovementStun);
@@ -43,16 +43,16 @@ public class HeartFailureTests
         Held<Pacemaker>(game, game.Device());
         game.Run(1);
         Assert.True(Heart(player).withPacemaker);
-        Assert.InRange(Heart(player).HeartFalureProgress, 80f, 99.9f);
+        Assert.InRange(Heart(player).HeartFailureProgress, 80f, 99.9f);
         player.SwallowObject(0);
         game.Run(150);
         Assert.IsType<AbstractPacemaker>(player.objectInStomach);
-        Assert.Equal(0f, Heart(player).HeartFalureProgress);
+        Assert.Equal(0f, Heart(player).HeartFailureProgress);
         Assert.Equal(0, player.slowMovementStun);
 
         game = TestGame.Story("SB_L01", 1);
         game.Run(50);
-        Assert.Equal(0f, Heart(game.Player()).HeartFalureProgress);
+        Assert.Equal(0f, Heart(game.Player()).HeartFailureProgress);
     }
 
     [Fact]
@@ -148,7 +148,7 @@ public class HeartFailureTests
         {
             game = TestGame.Story("SU_A01", 1);
             game.Run(50);
-            Assert.Equal(0f, Heart(game.Player()).HeartFalureProgress);
+            Assert.Equal(0f, Heart(game.Player()).HeartFailureProgress);
         }
         finally
         {

@@ -14,7 +14,7 @@ public class ModLoadTests
         game.Run(1);
 
         Assert.True(PluginAndHooks.pacemakerUpdate.TryGetValue(player, out var heart));
-        Assert.Equal(1f, heart.HeartFalureProgress);
+        Assert.Equal(1f, heart.HeartFailureProgress);
         Assert.Contains("MeetPorcupine_Init", SSOracleBehavior.Action.values.entries);
         Assert.Contains("Pebbles_Porcupine", Conversation.ID.values.entries);
         Assert.Contains("Pacemaker", AbstractPhysicalObject.AbstractObjectType.values.entries);

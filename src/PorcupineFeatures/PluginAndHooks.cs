@@ -20,7 +20,7 @@ namespace PorcupineFeatures
         private PorcupineCat.SlideShowDream slideShowDream = new();
         private PorcupineCat.RoomEffectHook roomEffectHook = new();
         public bool withPacemaker = false;
-        public float HeartFalureProgress = 0f;
+        public float HeartFailureProgress = 0f;
         public bool MessagePrompted;
 
         private bool IsInit;
@@ -48,7 +48,7 @@ namespace PorcupineFeatures
             On.Player.Update += PlayerSpikeDefence;
             On.Player.Update += PorcupineAcrobat;
             On.Player.Update += PorcupineCollide;
-            On.Player.Update += HeartFalure;
+            On.Player.Update += HeartFailure;
             On.Player.Jump += Player_Jump;
             On.Player.ThrownSpear += Player_ThrownSpear;
             On.Player.ctor += Porcupine_ctor;
@@ -256,7 +256,7 @@ namespace PorcupineFeatures
                 su.Update();
             }
         }
-        private void HeartFalure(On.Player.orig_Update orig, Player self, bool eu)
+        private void HeartFailure(On.Player.orig_Update orig, Player self, bool eu)
         {
             orig(self, eu);
             if (self.room == null)
