@@ -146,17 +146,17 @@ namespace PorcupineCat
 		/// </summary>
 		public virtual void GrabObject(PhysicalObject obj)
 		{
-			bool flag = true;
+			bool isNewItem = true;
 			int j = 0;
-			while (flag && j < pickedUpItemsThisRealization.Count)
+			while (isNewItem && j < pickedUpItemsThisRealization.Count)
 			{
 				if (obj.abstractPhysicalObject.ID == pickedUpItemsThisRealization[j])
 				{
-					flag = false;
+					isNewItem = false;
 				}
 				j++;
 			}
-			if (flag)
+			if (isNewItem)
 			{
 				pickedUpItemsThisRealization.Add(obj.abstractPhysicalObject.ID);
 			}

@@ -39,14 +39,14 @@ namespace PorcupineCat
 		{
 			// The random 0..2 is kept outside story sessions. In story the stored colour index is
 			// used, and case 3 is reached only from there.
-			int num = UnityEngine.Random.Range(0, 3);
+			int colorIndex = UnityEngine.Random.Range(0, 3);
 			if (rCam.room.world.game.IsStorySession)
 			{
-				num = (abstractPhysicalObject as CustomOrbitableOraclePearl.AbstractCustomOraclePearl).color;
+				colorIndex = (abstractPhysicalObject as CustomOrbitableOraclePearl.AbstractCustomOraclePearl).color;
 			}
 			// Gray for any index outside 0..3.
 			Color color = Color.gray;
-			switch (num)
+			switch (colorIndex)
 			{
 				case 0:
 					color = new Color(0.01f, 0.01f, 0.01f);

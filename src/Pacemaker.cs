@@ -62,8 +62,8 @@ public class Pacemaker : Weapon
     public void HitEffect(Vector2 impactVelocity)
     {
         // Random.Range with int arguments excludes the upper bound, so this makes 2 to 4 sparks.
-        int num = UnityEngine.Random.Range(2, 5);
-        for (int i = 0; i < num; i++)
+        int sparkCount = UnityEngine.Random.Range(2, 5);
+        for (int i = 0; i < sparkCount; i++)
         {
             Vector2 pos = base.firstChunk.pos + Custom.DegToVec(UnityEngine.Random.value * 360f) * 5f * UnityEngine.Random.value;
             Vector2 vel = -impactVelocity * -0.1f + Custom.DegToVec(UnityEngine.Random.value * 360f) * Mathf.Lerp(0.2f, 0.4f, UnityEngine.Random.value) * impactVelocity.magnitude;

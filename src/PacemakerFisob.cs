@@ -28,8 +28,8 @@ public class PacemakerFisob : Fisob {
             {
                 hue = float.TryParse(p[0], out float h) ? h : 0,
                 saturation = float.TryParse(p[1], out float s) ? s : 1,
-                scaleX = float.TryParse(p[2], out float gx) ? gx : 1,
-                scaleY = float.TryParse(p[3], out float ji) ? ji : 1,
+                scaleX = float.TryParse(p[2], out float sx) ? sx : 1,
+                scaleY = float.TryParse(p[3], out float sy) ? sy : 1,
                 damage = float.TryParse(p[4], out float dmg) ? dmg : 0
             };
             if (unlock is SandboxUnlock su)

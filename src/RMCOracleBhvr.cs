@@ -191,27 +191,27 @@ namespace PorcupineCat
         public override void AddConversationEvents(CustomOracleConversation conv, Conversation.ID id)
         {
             // Multiplies every text event's hold time below.
-            int language = this.oracle.room.game.rainWorld.inGameTranslator.currentLanguage == InGameTranslator.LanguageID.Chinese ? 1 : 1;
+            int factor = this.oracle.room.game.rainWorld.inGameTranslator.currentLanguage == InGameTranslator.LanguageID.Chinese ? 1 : 1;
             if (id == Porcupine_TestTalk0)
             {
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("You are back, little messenger! "), 40 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Thank you for delivering the messages for me!<LINE>I couldn't be more relieved to see you coming back safely."), 40 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("This was really a tough mission, but you still managed to complete it excellently.<LINE>I've been anxious about you ever since my overseer lost contact with you. . .<LINE>It can't better to see you standing here again."), 40 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Ah! Speaking of the message, I've promised you to read<LINE>the encrypted pearl you brought back last cycle."), 40 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Since I don't have any urgent works now, let me..."), 20 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate(". . . "), 60 * language));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("You are back, little messenger! "), 40 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Thank you for delivering the messages for me!<LINE>I couldn't be more relieved to see you coming back safely."), 40 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("This was really a tough mission, but you still managed to complete it excellently.<LINE>I've been anxious about you ever since my overseer lost contact with you. . .<LINE>It can't better to see you standing here again."), 40 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Ah! Speaking of the message, I've promised you to read<LINE>the encrypted pearl you brought back last cycle."), 40 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Since I don't have any urgent works now, let me..."), 20 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate(". . . "), 60 * factor));
                 // Holds the script 100 frames until the oracle stops moving, splitting the
                 // greeting from the collapse lines.
                 conv.events.Add(new CustomOracleConversation.PauseAndWaitForStillEvent(conv, conv.convBehav, 100));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Little messenger, are you all right?"), 40 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Wake up, little messenger! Can you hear me? "), 40 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Wake up, messenger!... Please answer! ..."), 60 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate(". . ."), 60 * language));
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("I can't believe...this would arise so early."), 60 * language));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Little messenger, are you all right?"), 40 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Wake up, little messenger! Can you hear me? "), 40 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Wake up, messenger!... Please answer! ..."), 60 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate(". . ."), 60 * factor));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("I can't believe...this would arise so early."), 60 * factor));
             }
             else if (id == Porcupine_TestTalk1)
             {
-                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Talk1 successfully initted!"), 80 * language));
+                conv.events.Add(new Conversation.TextEvent(conv, 0, this.Translate("Talk1 successfully initted!"), 80 * factor));
             }
         }
     }

@@ -14,7 +14,7 @@ namespace PorcupineFeatures
     {
         private const string MOD_ID = "Belmetix.PorcupineCat";
 
-        private PorcupineCat.PorcupineSpriteOverride IsPorcupine = new(SpikeDefence);
+        private PorcupineCat.PorcupineSpriteOverride spriteOverride = new(SpikeDefence);
         private PorcupineCat.SSOracleHook sSOracleHook = new();
         private PorcupineCat.RMCOverseerHooks overseerHooks = new();
         private PorcupineCat.SlideShowDream slideShowDream = new();
@@ -62,7 +62,7 @@ namespace PorcupineFeatures
             PorcupineCat.PorcupineEnum.RegisterValues();
             // Registered in OnEnable so the item type exists before the game reads content.
             Content.Register(new PorcupineCat.PacemakerFisob());
-            IsPorcupine.Hook();
+            spriteOverride.Hook();
         }
 
         private void HUD_InitSinglePlayerHud(On.HUD.HUD.orig_InitSinglePlayerHud orig, HUD.HUD self, RoomCamera cam)
@@ -102,7 +102,7 @@ namespace PorcupineFeatures
             // This field belongs to the plugin, not the player, so every new player resets the
             // one-time hint for all players.
             MessagePrompted = false;
-            if (SpikeDefence.TryGet(self, out var flag) && flag)
+            if (SpikeDefence.TryGet(self, out var hasSpikeDefence) && hasSpikeDefence)
             {
                 // Add throws if the key already exists; this relies on each Player instance being
                 // constructed only once.
@@ -234,7 +234,7 @@ namespace PorcupineFeatures
         private void PorcupineAcrobat(On.Player.orig_Update orig, Player self, bool eu)
         {
             orig(self, eu);
-            if (JumpAcrobat.TryGet(self, out bool flag) && flag && flippingUpdate.TryGetValue(self, out var su))
+            if (JumpAcrobat.TryGet(self, out bool isAcrobat) && isAcrobat && flippingUpdate.TryGetValue(self, out var su))
             {
                 su.Update();
             }
@@ -243,7 +243,7 @@ namespace PorcupineFeatures
         private void PlayerSpikeDefence(On.Player.orig_Update orig, Player self, bool eu)
         {
             orig(self, eu);
-            if (SpikeDefence.TryGet(self, out bool flag) && flag && spikeDefence.TryGetValue(self, out var su))
+            if (SpikeDefence.TryGet(self, out bool hasSpikeDefence) && hasSpikeDefence && spikeDefence.TryGetValue(self, out var su))
             {
                 su.Update();
             }
@@ -251,7 +251,7 @@ namespace PorcupineFeatures
         private void PorcupineCollide(On.Player.orig_Update orig, Player self, bool eu)
         {
             orig(self, eu);
-            if (SpikeDefence.TryGet(self, out bool flag) && flag && spikeCollide.TryGetValue(self, out var su))
+            if (SpikeDefence.TryGet(self, out bool hasSpikeDefence) && hasSpikeDefence && spikeCollide.TryGetValue(self, out var su))
             {
                 su.Update();
             }
