@@ -29,7 +29,7 @@ namespace PorcupineCat
 			this.pos = pos;
 			this.changeCounter = 0f;
 			this.player = owner;
-			this.SetPos = new Vector2?(pos);
+			this.SetPos = pos;
 			this.showInfo = false;
 			this.shallFade = false;
 			MyRing.timer = 0;
@@ -105,7 +105,7 @@ namespace PorcupineCat
 			{
 				// Spreads the 12 ticks evenly: tick 1 at 0 degrees, tick 2 at 30, plus the shared
 				// rotation.
-				float deg = (float)(i - 1) / (float)(sLeaser.sprites.Length - 2) * 360f + (float)rotate;
+				float deg = (float)(i - 1) / (sLeaser.sprites.Length - 2) * 360f + rotate;
 				Vector2 position;
 				if(pacemaker != null)
 				{

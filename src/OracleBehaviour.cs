@@ -221,7 +221,7 @@ namespace PorcupineCat
 					invstAngSpeed = 0.2f;
 					// Looks 100 px beside and 150 px above the player, flipping to the left side
 					// once the player passes 85% of the room width.
-					lookPoint = (!(player.mainBodyChunk.pos.x > (float)oracle.room.PixelWidth * 0.85f)) ? (new Vector2(player.mainBodyChunk.pos.x + 100f, player.mainBodyChunk.pos.y + 150f)) : (new Vector2(player.mainBodyChunk.pos.x - 100f, player.mainBodyChunk.pos.y + 150f));
+					lookPoint = (!(player.mainBodyChunk.pos.x > oracle.room.PixelWidth * 0.85f)) ? (new Vector2(player.mainBodyChunk.pos.x + 100f, player.mainBodyChunk.pos.y + 150f)) : (new Vector2(player.mainBodyChunk.pos.x - 100f, player.mainBodyChunk.pos.y + 150f));
 					// Eases gravity 4% of the way toward 0.9 each update.
 					oracle.SetLocalGravity(Mathf.Lerp(oracle.gravity, 0.9f, 0.04f));
 				}

@@ -61,10 +61,6 @@ namespace PorcupineCat
             bool IsGrasps =
                 self.grasps is not null &&
                 (self.grasps[0] != null || self.grasps[1] != null);
-            // IsInHands is computed but the branches below test the grasps again on their own.
-            bool IsInHands =
-                self.grasps[0] != null && self.grasps[0].grabbed is Pacemaker ||
-                self.grasps[1] != null && self.grasps[1].grabbed is Pacemaker;
             bool IsInStomach =
                 self.objectInStomach != null && self.objectInStomach is AbstractPacemaker;
 
@@ -153,10 +149,9 @@ namespace PorcupineCat
             }
             else
             {
-                float input = HeartFailureProgress;
                 // With the regulator, failure eases back toward 0, so a short loss of the item
                 // recovers over time.
-                HeartFailureProgress = Custom.LerpAndTick(input, 0, 0.1f, 0.01f);
+                HeartFailureProgress = Custom.LerpAndTick(HeartFailureProgress, 0, 0.1f, 0.01f);
 
                 //胚・卵/魚ない期, C1-5
                 if (self.room.game.GetStorySession.saveState.cycleNumber < 5) SicknessLv = 0;

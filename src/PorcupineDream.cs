@@ -82,7 +82,7 @@ namespace PorcupineCat
 					firstRoom = "RMC_AI",
 					singleRoomWorld = false,
 					playAs = PorcupineDreamRegistry.PorcupineStats,
-					overridePlayerPos = new IntVector2?(new IntVector2(14, 3))
+					overridePlayerPos = new IntVector2(14, 3)
 				};
 			}
 			if(activateDreamID == PorcupineDreamRegistry.RMCMessage)
@@ -92,7 +92,7 @@ namespace PorcupineCat
 					firstRoom = "RMC_D01",
 					singleRoomWorld = false,
 					playAs = PorcupineDreamRegistry.PorcupineStats,
-					overridePlayerPos = new IntVector2?(new IntVector2(24, 18))
+					overridePlayerPos = new IntVector2(24, 18)
 				};
 			}
 			// Null means this registry has no world for the active dream.

@@ -143,7 +143,7 @@ namespace PorcupineCat
 					new TriangleMesh.Triangle(12,13,14),
 				};
 				// A 15-vertex strip made of 13 triangles replaces the tail sprite at index 2.
-				TriangleMesh porcupineTail = new TriangleMesh($"Futile_White", toUse, customColor:true, customUVs:false);
+				TriangleMesh porcupineTail = new TriangleMesh("Futile_White", toUse, customColor:true, customUVs:false);
 				sLeaser.sprites[2] = porcupineTail;
 
 				self.AddToContainer(sLeaser, rCam, null);

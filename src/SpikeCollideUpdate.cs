@@ -61,8 +61,8 @@ namespace PorcupineCat
                         // Stun is the speed plus 30, so any hit passing the speed-20 gate gives at
                         // least 50 and stays inside the later clamp of 50 to 100 until speed
                         // reaches 70.
-                        collideStun = (float)(collideVel.magnitude + 30);
-                        collideStun2 = (float)(collideVel2.magnitude + 10);
+                        collideStun = collideVel.magnitude + 30;
+                        collideStun2 = collideVel2.magnitude + 10;
 
                         // A head hit needs a relative speed above 20 and the first chunk within 20
                         // units of the main body chunk.
