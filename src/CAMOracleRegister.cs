@@ -34,7 +34,7 @@ public class CAMOracleRegister : CustomOracleTx.CustomOracleTx
 		// gravity is fixed.
 		oracle.SetUpMarbles();
 		// Matches the gravity set in the constructor so the oracle and room share 0.9.
-		room.gravity = 0.9f;
+		room.gravity = this.gravity;
 		// Only the first AntiGravity effect is switched off; any later ones stay active.
 		for (int i = 0; i < room.updateList.Count; i++)
 		{

@@ -9,7 +9,7 @@ using Fisobs.Core;
 
 namespace PorcupineFeatures
 {
-    [BepInPlugin("Belmetix.PorcupineCat", "PorcupineCat", "0.1.0")]
+    [BepInPlugin(MOD_ID, "PorcupineCat", "0.1.0")]
     public class PluginAndHooks : BaseUnityPlugin
     {
         private const string MOD_ID = "Belmetix.PorcupineCat";
@@ -218,7 +218,7 @@ namespace PorcupineFeatures
                 {
                     // Bite multiplier grows 10% per cycle with no cap: cycle 0 gives 0.5, cycle 10
                     // gives about 1.30, cycle 20 about 3.36.
-                    return 0.5f * Mathf.Pow(1.1f, (float)self.room.game.GetStorySession.saveState.cycleNumber);
+                    return 0.5f * Mathf.Pow(1.1f, self.room.game.GetStorySession.saveState.cycleNumber);
                 }
                 else
                 {
