@@ -9,7 +9,7 @@ using static Conversation;
 namespace PorcupineCat
 {
 	/// <summary>
-	/// Overseer behaviour for the porcupine creature: it sits at tile column 79, crawls toward
+	/// Behaviour of the CAM oracle in HR_AI: it sits at tile column 79, crawls toward
 	/// OracleGetToPos otherwise, and hands the meeting conversation to CAMOracleMeetPorcupine.
 	/// </summary>
 	public class CAMOracleBehaviour : CustomOracleBehaviour
@@ -206,7 +206,7 @@ namespace PorcupineCat
 			if (ModManager.MSC)
 			{
 				// The sit-zone counter resets only while the player is between x 10 and 660 and to
-				// the left of the overseer. Otherwise it grows every update, and WantsToSit uses
+				// the left of the oracle. Otherwise it grows every update, and WantsToSit uses
 				// it.
 				if (player != null && player.mainBodyChunk.pos.x >= 10f && player.mainBodyChunk.pos.x <= 660f && oracle.firstChunk.pos.x > player.mainBodyChunk.pos.x)
 				{

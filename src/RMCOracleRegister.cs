@@ -15,15 +15,15 @@ using RWCustom;
 namespace PorcupineCat
 {
     /// <summary>
-    /// Registers the second overseer, which loads in room RMC_AI and takes its base setup from the
-    /// SS overseer.
+    /// Registers the RMC oracle, which loads in room RMC_AI and takes its base setup from the
+    /// SS oracle.
     /// </summary>
     public class RMCOracleRegister : CustomOracleTx.CustomOracleTx
     {
         public override string LoadRoom => "RMC_AI";
         public static Oracle.OracleID RMCOracle = new Oracle.OracleID("RMC", true);
         /// <summary>
-        /// Pitch multiplier for this overseer's voice.
+        /// Pitch multiplier for this oracle's voice.
         /// </summary>
         public static float RMCTalkPitch = 1.5f;
         public override Oracle.OracleID OracleID => RMCOracle;
