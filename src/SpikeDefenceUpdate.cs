@@ -11,7 +11,7 @@ namespace PorcupineCat
     {
         public Player self;
         public static readonly SlugcatStats.Name PorcupineName = new SlugcatStats.Name("PorcupineCat", false);
-        private float TimeStacker;
+        private float timeSinceHit;
 
         public SpikeDefenceUpdate(Player player)
         {
@@ -89,7 +89,7 @@ namespace PorcupineCat
 
         /// <summary>
         /// Applies spike damage to at most one creature chunk per call, after enough time has built
-        /// up in TimeStacker.
+        /// up in timeSinceHit.
         /// </summary>
         public void Update()
         {
@@ -98,8 +98,8 @@ namespace PorcupineCat
 
             // Set when a hit lands, so the outer creature loop stops on its next pass.
             bool isBreak = false;
-            // TimeStacker grows once per frame, so the 2-second gate is the same in any room.
-            TimeStacker += Time.deltaTime;
+            // timeSinceHit grows once per frame, so the 2-second gate is the same in any room.
+            timeSinceHit += Time.deltaTime;
 
             foreach (AbstractCreature obj in self.room.abstractRoom.creatures)
             {
@@ -123,7 +123,7 @@ namespace PorcupineCat
                                 // With the counter under 2, chunks are skipped; only a landed hit
                                 // sets it back to 0, so a miss keeps the count and the next frame
                                 // checks again.
-                                if (TimeStacker >= 2f)
+                                if (timeSinceHit >= 2f)
                                 {
                                     // Crawl, belly slide and rocket jump use the same rules as
                                     // InRange: a chunk at or below the player's height returns
@@ -142,7 +142,7 @@ namespace PorcupineCat
                                                 self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                 creature.Die();
                                                 isBreak = true;
-                                                TimeStacker = 0;
+                                                timeSinceHit = 0;
                                                 break;
                                             }
                                             else if (creature is Cicada || creature is JetFish || creature is BigSpider || creature is DropBug)
@@ -150,7 +150,7 @@ namespace PorcupineCat
                                                 self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                 creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.8f, 10f);
                                                 isBreak = true;
-                                                TimeStacker = 0;
+                                                timeSinceHit = 0;
                                                 break;
                                             }
                                             else
@@ -158,7 +158,7 @@ namespace PorcupineCat
                                                 self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                 creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.05f, UnityEngine.Random.Range(10f, 30f));
                                                 isBreak = true;
-                                                TimeStacker = 0;
+                                                timeSinceHit = 0;
                                                 break;
                                             }
                                         }
@@ -177,7 +177,7 @@ namespace PorcupineCat
                                                     self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                     creature.Die();
                                                     isBreak = true;
-                                                    TimeStacker = 0;
+                                                    timeSinceHit = 0;
                                                     break;
                                                 }
                                                 else if (creature is Cicada || creature is JetFish || creature is BigSpider || creature is DropBug)
@@ -185,7 +185,7 @@ namespace PorcupineCat
                                                     self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                     creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.8f, 10f);
                                                     isBreak = true;
-                                                    TimeStacker = 0;
+                                                    timeSinceHit = 0;
                                                     break;
                                                 }
                                                 else
@@ -193,7 +193,7 @@ namespace PorcupineCat
                                                     self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                     creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.05f, UnityEngine.Random.Range(10f, 40f));
                                                     isBreak = true;
-                                                    TimeStacker = 0;
+                                                    timeSinceHit = 0;
                                                     break;
                                                 }
                                             }
@@ -206,7 +206,7 @@ namespace PorcupineCat
                                                     self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                     creature.Die();
                                                     isBreak = true;
-                                                    TimeStacker = 0;
+                                                    timeSinceHit = 0;
                                                     break;
                                                 }
                                                 else if (creature is Cicada || creature is JetFish || creature is BigSpider || creature is DropBug)
@@ -214,7 +214,7 @@ namespace PorcupineCat
                                                     self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                     creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.8f, 10f);
                                                     isBreak = true;
-                                                    TimeStacker = 0;
+                                                    timeSinceHit = 0;
                                                     break;
                                                 }
                                                 else
@@ -222,7 +222,7 @@ namespace PorcupineCat
                                                     self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                     creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.05f, UnityEngine.Random.Range(10f, 40f));
                                                     isBreak = true;
-                                                    TimeStacker = 0;
+                                                    timeSinceHit = 0;
                                                     break;
                                                 }
                                             }
@@ -237,7 +237,7 @@ namespace PorcupineCat
                                                 self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                 creature.Die();
                                                 isBreak = true;
-                                                TimeStacker = 0;
+                                                timeSinceHit = 0;
                                                 break;
                                             }
                                             else if (creature is Cicada || creature is JetFish || creature is BigSpider || creature is DropBug)
@@ -245,7 +245,7 @@ namespace PorcupineCat
                                                 self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                 creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.8f, 10f);
                                                 isBreak = true;
-                                                TimeStacker = 0;
+                                                timeSinceHit = 0;
                                                 break;
                                             }
                                             else
@@ -253,7 +253,7 @@ namespace PorcupineCat
                                                 self.room.PlaySound(SoundID.Rock_Hit_Creature, self.mainBodyChunk.pos, 0.5f, 1f);
                                                 creature.Violence(self.mainBodyChunk, new Vector2(self.flipDirection * 5, UnityEngine.Random.Range(-3, 3)), chunk, null, Creature.DamageType.Stab, 0.05f, UnityEngine.Random.Range(10f, 40f));
                                                 isBreak = true;
-                                                TimeStacker = 0;
+                                                timeSinceHit = 0;
                                                 break;
                                             }
                                         }
